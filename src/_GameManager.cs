@@ -659,7 +659,7 @@ public class _GameManager : MonoBehaviour
     {
     }
 
-    public void StartClick(GameObject go)
+    public void StartClick(GameObject go = null)
     {
         if (isStart)
         {

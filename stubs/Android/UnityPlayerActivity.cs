@@ -1,0 +1,45 @@
+// Stand-in for the game's Android activity (the Java side reached through AndroidJavaObject): billing,
+// progress spinner, app version, Whaff check and market link. Nothing is bought here: billing answers
+// unpaid unless a test's own call sets Paid, and then it does what the Java side does and sends
+// PurchaseSuccess("key" + pack) to the NativePlugin object.
+using UnityEngine;
+
+public class UnityPlayerActivity
+{
+    public static readonly UnityPlayerActivity Current = new UnityPlayerActivity();
+
+    // Settings: the player's options or a test.
+    public static string WhaffInstalled = "N";
+    public static string AppVersion = "1";
+    public static bool Paid;
+
+    public bool progressShown;
+
+    public string IsWhaff() { return WhaffInstalled; }
+
+    public string Version() { return AppVersion; }
+
+    public void ShowProgress() { progressShown = true; Debug.Log("activity: progress shown"); }
+
+    public void HideProgress() { progressShown = false; Debug.Log("activity: progress hidden"); }
+
+    public void MarketMove() { Debug.Log("activity: market link opened"); }
+
+    public void Purchase(string pack)
+    {
+        if (!Paid)
+        {
+            Debug.Log("activity: purchase of pack " + pack + " not paid");
+            return;
+        }
+        GameObject plugin = GameObject.Find("NativePlugin");
+        if (plugin != null) plugin.SendMessage("PurchaseSuccess", "key" + pack);
+    }
+
+    // The market's prices, as the Java side sends them once billing is set up ("p1|p2|p3|p4|p5").
+    public static void SendPrices(string prices)
+    {
+        GameObject plugin = GameObject.Find("NativePlugin");
+        if (plugin != null) plugin.SendMessage("SetPriceInfo", prices);
+    }
+}
