@@ -9,8 +9,8 @@ namespace MapGm {
 		public const int GROUND = 0;
 		public const int DOMINO = 1;
 		public const int LADDER = 2;
-		public const int IN_DOOR = 3;		// entrance
-		public const int OUT_DOOR = 4;		// exit
+		public const int ENTRANCE = 3;		// door the character comes out of
+		public const int EXIT = 4;			// door the character leaves through
 		public const int FIX_STICK = 5;		// wall that turns a stick round
 
 		public int type;

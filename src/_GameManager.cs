@@ -615,12 +615,12 @@ public class _GameManager : MonoBehaviour
         MasterAudio.PlaySound("button");
         int[] stages = DataUtil.GetSelectedStage();
 
-        // The loop overwrites the value on each pass, so totalStar ends up as world 1's count, not
-        // a sum. The world-open check below uses that value.
+        // The stars of the worlds up to this one, as the world record's "Next World" label counts
+        // them. The world-open check below uses that sum.
         int totalStar = 0;
         for (int i= stages[0]; i>=1; i--)
         {
-            totalStar = DataUtil.GetStarInword(i);
+            totalStar += DataUtil.GetStarInword(i);
         }
 
         // The world-open gate applies only when stage 40 is cleared. It runs before isNextClick,
@@ -942,7 +942,7 @@ public class _GameManager : MonoBehaviour
             int totalStar = 0;
             for (int i = stageData[0]; i >= 1; i--)
             {
-                totalStar = DataUtil.GetStarInword(i);
+                totalStar += DataUtil.GetStarInword(i);
             }
 
             bool isLastOpen = DataUtil.GetStar(stageData[0], 40) > 0;

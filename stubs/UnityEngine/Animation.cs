@@ -1,5 +1,6 @@
-// Unity stand-in: legacy Animation and Animator. Nothing is drawn; a played clip lasts one second at
-// speed 1 (longer or shorter with speed, held at speed 0, endless with WrapMode.Loop).
+// Unity stand-in: legacy Animation and Animator. Nothing is drawn; a played clip runs for one second
+// at speed 1 from when it is played or its time is set (longer or shorter with speed, held at speed 0,
+// endless with WrapMode.Loop).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,13 +11,14 @@ namespace UnityEngine
     {
         internal bool playing;
         internal float clipTime;
+        internal float elapsed;
         internal float clipSpeed = 1;
         internal WrapMode mode;
 
         public const float length = 1f;
         public bool enabled { get { return playing; } }
-        public float time { get { return clipTime; } set { clipTime = value; } }
-        public float normalizedTime { get { return clipTime / length; } set { clipTime = value * length; } }
+        public float time { get { return clipTime; } set { clipTime = value; elapsed = 0; } }
+        public float normalizedTime { get { return clipTime / length; } set { time = value * length; } }
         public float speed { get { return clipSpeed; } set { clipSpeed = value; } }
         public WrapMode wrapMode { get { return mode; } set { mode = value; } }
     }
@@ -45,7 +47,9 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(clip)) return false;
             foreach (var pair in states)
                 if (pair.Key != clip && pair.Value.playing) { pair.Value.playing = false; pair.Value.clipTime = 0; }
-            this[clip].playing = true;
+            AnimationState state = this[clip];
+            if (!state.playing) state.elapsed = 0;
+            state.playing = true;
             return true;
         }
 
@@ -66,7 +70,8 @@ namespace UnityEngine
                 if (!s.playing) continue;
                 s.clipTime += dt * s.clipSpeed;
                 if (s.mode == WrapMode.Loop) continue;
-                if (s.clipTime >= AnimationState.length || s.clipTime < 0) { s.playing = false; s.clipTime = 0; }
+                s.elapsed += dt * System.Math.Abs(s.clipSpeed);
+                if (s.elapsed >= AnimationState.length) { s.playing = false; s.clipTime = 0; }
             }
         }
 
