@@ -1,7 +1,13 @@
 // Test helper: every test starts from a fresh save folder, a fresh Unity stand-in and the static
-// fields a real app starts with. The data folder is a copy of the build's Resources.
+// fields a real app starts with, loads its scenes through the player's builders and drives them as a
+// player would. The data folder is a copy of the build's Resources; the version check goes to a
+// server of the tests' own on loopback.
 using System;
 using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using Player;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +18,10 @@ public abstract class GameTest : IDisposable
     static readonly string Root = Path.Combine(Path.GetTempPath(), "domino-tests-" + Environment.ProcessId);
     protected static readonly string SaveDir = Path.Combine(Root, "save");
     protected static readonly string DataDir = Path.Combine(Root, "data");
+    protected static string ServerVersion = "1";
+    static readonly HttpListener Server = new HttpListener();
+    static readonly string ServerUrl;
+    readonly StringWriter log = new StringWriter();
 
     static GameTest()
     {
@@ -23,6 +33,26 @@ public abstract class GameTest : IDisposable
             Directory.CreateDirectory(Path.GetDirectoryName(target));
             File.Copy(file, target, true);
         }
+        SceneBook.Register();
+        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        ServerUrl = "http://127.0.0.1:" + port + "/version/";
+        Server.Prefixes.Add(ServerUrl);
+        Server.Start();
+        new Thread(Serve) { IsBackground = true }.Start();
+    }
+
+    static void Serve()
+    {
+        while (true)
+        {
+            HttpListenerContext context = Server.GetContext();
+            byte[] body = Encoding.UTF8.GetBytes("{\"android_versoin\": \"" + ServerVersion + "\"}");
+            context.Response.OutputStream.Write(body, 0, body.Length);
+            context.Response.Close();
+        }
     }
 
     protected GameTest()
@@ -30,7 +60,71 @@ public abstract class GameTest : IDisposable
         if (Directory.Exists(SaveDir)) Directory.Delete(SaveDir, true);
         Directory.CreateDirectory(SaveDir);
         Engine.Reset();
+        Global.ladderInfo.Clear();
+        Global.landGround = null;
+        Global.isDominoDetect = false;
+        Global.isContorlBlock = false;
+        MainGm.isMainStart = true;
+        MainGm.isFirstAdShowed = false;
+        WorldManager.isFirstAdShowed = false;
+        UnityAdMgr.isShow = false;
+        MakeMapGm.stickList.Clear();
+        NativePluginMgr.MarketPrice = null;
+        _SPlash.isWhaffInstalled = false;
+        UnityPlayerActivity.WhaffInstalled = "N";
+        UnityPlayerActivity.AppVersion = "1";
+        UnityPlayerActivity.Paid = false;
+        ServerVersion = "1";
+        Constants.VersionCheckUrl = ServerUrl;
+        Console.SetOut(log);
     }
 
-    public virtual void Dispose() { Engine.Reset(); }
+    public virtual void Dispose()
+    {
+        Engine.Reset();
+        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+    }
+
+    protected string Log { get { return log.ToString(); } }
+
+    protected int Count(string text)
+    {
+        int n = 0;
+        for (int i = Log.IndexOf(text, StringComparison.Ordinal); i >= 0; i = Log.IndexOf(text, i + 1, StringComparison.Ordinal)) n++;
+        return n;
+    }
+
+    // The game from its first scene to the title.
+    protected void Boot()
+    {
+        Engine.LoadScene(Program.FirstScene);
+        for (int i = 0; i < 600 && Engine.LoadedLevel != "MainScene"; i++) Engine.Step();
+        Assert.Equal("MainScene", Engine.LoadedLevel);
+        Engine.Step();
+    }
+
+    // The kept objects of the first scene, then the named scene.
+    protected void Open(string scene)
+    {
+        Boot();
+        Engine.LoadScene(scene);
+        Engine.Step();
+    }
+
+    protected static void Wait(float seconds) { Engine.Run(seconds); }
+
+    protected static void Tap(string path) { Assert.True(Commands.Click(path), "no active object " + path); }
+
+    protected static GameObject Obj(string path)
+    {
+        GameObject go = Commands.Find(path);
+        Assert.True(go != null, "no object " + path);
+        return go;
+    }
+
+    protected static T Get<T>(string path) where T : Component { return Obj(path).GetComponent<T>(); }
+
+    protected static string Text(string path) { return Get<UILabel>(path).text; }
+
+    protected static bool Active(string path) { return Obj(path).activeInHierarchy; }
 }
