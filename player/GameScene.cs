@@ -37,11 +37,12 @@ namespace Player
             CharacterController controller = Add<CharacterController>(man);
             controller.height = 8.18f;
             controller.center = new Vector3(0, 4.08f, 0);
+            controller.radius = 3;
             Add<Animation>(man);
             Tween<TweenPosition>(man);
             ManController manCtr = Add<ManController>(man);
             manCtr.GM = gmObject;
-            manCtr.moveSpeed = 100;
+            manCtr.moveSpeed = 60;
             manCtr.gravity = 1000;
             map.charactor = manCtr;
             zoom.zoomObject = man;

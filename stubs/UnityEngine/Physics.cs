@@ -56,6 +56,8 @@ namespace UnityEngine
         public Vector3 center;
         public float height = 2;
         public float radius = 2;
+        // How far below a top the controller may have sunk and still be put back on it.
+        public float stepOffset = 4;
         bool grounded;
 
         public bool isGrounded { get { return grounded; } }
@@ -66,7 +68,8 @@ namespace UnityEngine
             size = new Vector3(radius * 2, height, radius * 2);
         }
 
-        // Moves by delta; a downward move stops on the top of a solid collider below and grounds it.
+        // Moves by delta; a downward move stops on the top of a solid collider below (or one it has sunk
+        // into by less than stepOffset) and grounds it.
         public void Move(Vector3 motion)
         {
             if (!enabled) return;
@@ -85,7 +88,7 @@ namespace UnityEngine
                     float top = oc.y + os.y / 2;
                     if (Math.Abs(target.x + center.x - oc.x) * 2 > size.x + os.x) continue;
                     if (Math.Abs(target.z + center.z - oc.z) * 2 > size.z + os.z) continue;
-                    if (top <= bottom + 0.01f && top >= newBottom - 0.01f && top > best) best = top;
+                    if (top <= bottom + stepOffset && top >= newBottom - 0.01f && top > best) best = top;
                 }
                 if (best > float.NegativeInfinity)
                 {
