@@ -94,7 +94,7 @@ public abstract class LevelTest : GameTest
     }
 
     // Floor cols 0-3: a domino at col 1 pushed into the complete stick at col 2, the exit at col 3.
-    protected void WinShortLevel(string world, string stage)
+    protected void WinShortLevel(string world, string stage, System.Action beforeExit = null)
     {
         DataUtil.SaveMap(world, stage, new System.Collections.Generic.List<MapGm.MapInfo>
         {
@@ -106,6 +106,7 @@ public abstract class LevelTest : GameTest
         Push(45);
         Contact(Stick(0, 1), Stick(0, 2));
         Settle(Stick(0, 2));
+        beforeExit?.Invoke();
         Leave(189);
     }
 }
