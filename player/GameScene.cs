@@ -21,8 +21,6 @@ namespace Player
             gm.StickContainer = Go("StickContainer");
             gm.groundContainer = Go("GroundContainer");
             Go("CloneContainer");
-            GameObject replay = Go("EZReplay");
-            Add<EZReplayManager>(replay);
 
             GameObject cam = Go("Camera3d");
             Place(cam, 200, 150, -700);
@@ -46,6 +44,10 @@ namespace Player
             manCtr.gravity = 1000;
             map.charactor = manCtr;
             zoom.zoomObject = man;
+            EZReplayManager replay = Add<EZReplayManager>(Go("EZReplay"));
+            replay.recordRoots = new[] { man, gm.StickContainer, gm.groundContainer };
+            replay.replayContainer = gm.ReplayObjectContainer = Go("ReplayObjects");
+            replay.sendCallbacks.Add(gmObject);
 
             GameObject gui = Go("GUI Root");
             GameObject buttons = Go("ButtonContainer", gui);
@@ -86,7 +88,6 @@ namespace Player
             gm.ReplayPauseBtn = Button(gm.ReplayBtnContainer, "Pause");
             gm.ReplayStopBtn = Button(gm.ReplayBtnContainer, "Stop");
             gm.HintProgress = Label(gm.ReplayUIRoot, "HintProgress").gameObject;
-            gm.ReplayObjectContainer = gm.ReplayUIRoot;
 
             gm.popupContainer = Go("PopupContainer", gui);
             GameObject result = gm.resultPopContainer = Go("ResultPop", gm.popupContainer, false);

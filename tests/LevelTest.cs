@@ -45,12 +45,21 @@ public abstract class LevelTest : GameTest
 
     protected static GameObject Stick(int row, int col) { return Obj("StickContainer/domino_" + row + "|" + col); }
 
-    // Walks along the walk lane until the character is at x (within a frame's step).
+    // Walks along the walk lane until the character is at x (within a frame's step) or stops.
     protected static void WalkTo(float x)
     {
         KeyCode key = x > ManAt.x ? KeyCode.RightArrow : KeyCode.LeftArrow;
         Engine.Press(key);
-        for (int i = 0; i < 600 && (key == KeyCode.RightArrow ? ManAt.x < x : ManAt.x > x); i++) Engine.Step();
+        float before = float.NaN;
+        for (int i = 0; i < 1800 && (key == KeyCode.RightArrow ? ManAt.x < x : ManAt.x > x); i++)
+        {
+            if (i % 60 == 0)
+            {
+                if (ManAt.x == before) break;
+                before = ManAt.x;
+            }
+            Engine.Step();
+        }
         Engine.Release(key);
         Wait(0.5f);
     }
