@@ -15,6 +15,9 @@ namespace Player
             Engine.Scenes["MainGm1Scene"] = MainGm1Scene;
             Engine.Scenes["StageSelectScene2"] = StageSelectScene2;
             Engine.Scenes["game2"] = Game2;
+            Engine.Scenes["WorldGmScene"] = WorldGmScene;
+            Engine.Scenes["StageSelectGmScene"] = StageSelectGmScene;
+            Engine.Scenes["LoadingScene"] = LoadingScene;
             Engine.Prefabs["Prefab/Main/MainStick1"] = () => MainStick("MainStick1", MainLastStickCheck.StickType.normal);
             Engine.Prefabs["Prefab/Main/MainStick2"] = () => MainStick("MainStick2", MainLastStickCheck.StickType.infinite);
             Engine.Prefabs["Prefab/Main/MainStick3"] = () => MainStick("MainStick3", MainLastStickCheck.StickType.normal);
@@ -27,6 +30,8 @@ namespace Player
             Engine.Prefabs["Prefab/ground"] = Ground;
             Engine.Prefabs["Prefab/ladder"] = Ladder;
             Engine.Prefabs["Prefab/door"] = Door;
+            Engine.Prefabs["Prefab/Stage/LevelContainer"] = LevelContainer;
+            Engine.Prefabs["Prefab/Stage/Lock"] = () => Sprite(null, "Lock", "lock").gameObject;
             Engine.Prefabs["Prefab/Effect/boomRoot"] = () => Go("boomRoot");
             Engine.Prefabs["Prefab/Effect/finshPartical"] = () => Go("finshPartical");
         }

@@ -1,0 +1,65 @@
+// Screens that no other scene loads, each in a scene of its own: the world pages (WorldGm), the stage
+// grid (StageSelectGm) and the loading screen (Loading).
+using UnityEngine;
+using static Player.Build;
+
+namespace Player
+{
+    public static partial class SceneBook
+    {
+        // A closing transition that loads a scene when it completes, turning the GUI buttons off meanwhile.
+        static GameObject CloseTransition(string name, string scene)
+        {
+            GameObject go = Go(name, null, false);
+            Add<EffectListener>(go);
+            Add<TransitionDominoCloseComplete>(go).sceneName = scene;
+            Add<ScreenTransition>(go);
+            return go;
+        }
+
+        static void WorldGmScene()
+        {
+            WorldGm gm = Add<WorldGm>(Go("_GM"));
+            GameObject gui = Go("GUI Root");
+            gm.ScrollView = Go("ScrollView", gui);
+            UIScrollView scroll = Add<UIScrollView>(gm.ScrollView);
+            for (int i = 1; i <= 5; i++) Button(gm.ScrollView, "World" + i);
+            gm.World1Button = gm.ScrollView.transform.Find("World1").gameObject;
+            gm.ScrollUIWidget = Add<UIWidget>(Go("Pages", gui));
+            gm.ScrollUIWidget.width = 1000;
+            gm.ScrollBar = Go("ScrollBar", gui);
+            UIScrollBar bar = Add<UIScrollBar>(gm.ScrollBar);
+            bar.value = 0;
+            scroll.horizontalScrollBar = bar;
+            gm.BackButton = Button(gui, "Back");
+            gm.PrevButton = Button(gui, "Prev");
+            gm.NextButton = Button(gui, "Next");
+            gm.EmTransitionCloseWorld = CloseTransition("EmTransitionCloseWorld", "StageSelectGmScene");
+            gm.EmTransitionCloseBack = CloseTransition("EmTransitionCloseBack", "MainScene");
+        }
+
+        static void StageSelectGmScene()
+        {
+            StageSelectGm gm = Add<StageSelectGm>(Go("_GM"));
+            GameObject gui = Go("GUI Root");
+            gm.StageGrid = Go("StageGrid", gui);
+            Add<UIGrid>(gm.StageGrid);
+            gm.BackButton = Button(gui, "Back");
+            gm.EmTransitionCloseGamePlay = CloseTransition("EmTransitionCloseGamePlay", "game2");
+            gm.EmTransitionCloseBack = CloseTransition("EmTransitionCloseBack", "WorldGmScene");
+        }
+
+        static GameObject LevelContainer()
+        {
+            GameObject container = Go("LevelContainer");
+            Label(Button(container, "Level"), "Label");
+            return container;
+        }
+
+        static void LoadingScene()
+        {
+            GameObject go = Go("Loading");
+            Add<Loading>(go).LoadingLabel = Label(go, "Label", "Loading");
+        }
+    }
+}
