@@ -132,12 +132,8 @@ namespace Player
         // A domino: a body tagged Domino with its detector in front (the domino lane side).
         static GameObject NormalStick()
         {
-            GameObject stick = Go("NormalStick");
-            stick.tag = "Domino";
-            stick.transform.localScale = new Vector3(12, 55, 30);
-            Add<Rigidbody>(stick).constraints = RigidbodyConstraints.FreezePositionZ;
-            Add<Collider>(stick);
-            Add<StickControl>(stick).stickType = StickControl.StickType.normal;
+            GameObject stick = StickBody("NormalStick", "Domino", StickControl.StickType.normal);
+            stick.rigidbody.constraints = RigidbodyConstraints.FreezePositionZ;
             Tween<TweenPosition>(stick);
             Tween<TweenRotation>(stick);
             GameObject detect = Go("DominoDetect", stick);
@@ -150,12 +146,19 @@ namespace Player
         // A wall post that turns a running stick round.
         static GameObject FixStick()
         {
-            GameObject stick = Go("FixStick");
-            stick.tag = "FixStick";
+            GameObject stick = StickBody("FixStick", "FixStick", StickControl.StickType.none);
+            stick.rigidbody.isKinematic = true;
+            return stick;
+        }
+
+        static GameObject StickBody(string name, string tag, StickControl.StickType type)
+        {
+            GameObject stick = Go(name);
+            stick.tag = tag;
             stick.transform.localScale = new Vector3(12, 55, 30);
-            Add<Rigidbody>(stick).isKinematic = true;
+            Add<Rigidbody>(stick);
             Add<Collider>(stick);
-            Add<StickControl>(stick).stickType = StickControl.StickType.none;
+            Add<StickControl>(stick).stickType = type;
             return stick;
         }
 

@@ -14,7 +14,12 @@ public class MovingTests : LevelTest
     [Fact]
     public void LevelStartsWithTheCharacterComingOutOfTheEntrance()
     {
-        Play(1, 2);
+        DataUtil.SaveSelectedStage(1, 2);
+        Open("game2");
+        Vector3 home = Obj("Camera3d").transform.position;
+        Wait(0.8f);
+        Assert.True(Obj("Camera3d").transform.position.z > home.z + 100);
+        Wait(1.8f);
         Assert.Equal("2", Text("GUI Root/MoveLabel"));
         Assert.Equal("30", Text("GUI Root/ButtonContainer/key/keyLabel"));
         Assert.Equal(60, Gm.gameTimeA);

@@ -29,6 +29,9 @@ public class ResultTests : LevelTest
         Assert.False(Obj("Character").animation.IsPlaying("bboy"));
         Assert.Contains("sound: alarm", Log);
         Assert.True(Get<CameraShake>("Camera3d").isShake);
+        Vector3 shaken = Obj("Camera3d").transform.localPosition;
+        Wait(0.05f);
+        Assert.NotEqual(shaken, Obj("Camera3d").transform.localPosition);
         Assert.True(Active("GUI Root/ExitLabel"));
         Assert.False(Gm.isTimeStop);
 
