@@ -1,6 +1,5 @@
 // The scenes and prefabs the game loads, built in code with only the objects the scripts look up or
 // read from their Inspector fields, and the Inspector wiring they rely on. Art is left out.
-using MapGm;
 using UnityEngine;
 using static Player.Build;
 
@@ -97,7 +96,5 @@ namespace Player
             load.close = effect;
             return load;
         }
-
-        static T Kept<T>(string name) where T : Component { return Find<T>(name); }
     }
 }

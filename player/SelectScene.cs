@@ -136,7 +136,7 @@ namespace Player
             GameObject item = Button(null, "StoreItem");
             Label(item, "Key count");
             Label(item, "Price");
-            GameObject sale = Sprite(item, "Sale", "sale").gameObject;
+            Sprite(item, "Sale", "sale");
             Label(item, "Percent");
             return item;
         }

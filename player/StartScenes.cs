@@ -20,7 +20,7 @@ namespace Player
         {
             MainGm main = Add<MainGm>(Go("_GM"));
             main.Audio = Audio("music");
-            main.nativeMgr = Kept<NativePluginMgr>("NativePlugin");
+            main.nativeMgr = Find<NativePluginMgr>("NativePlugin");
             main.admobManager = Add<AdMobManager>(Go("AdMob"));
             main.LoadLevel = LoadLevel();
             main.root = Go("StickRoot");

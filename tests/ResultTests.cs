@@ -61,14 +61,22 @@ public class ResultTests : LevelTest
         Assert.False(Active(Result + "/key2"));
     }
 
+    // World 2's threshold counts world 1's stars too.
+    static void StarsUpToWorldTwo()
+    {
+        DataUtil.SaveOpenWorld(2);
+        for (int s = 1; s <= 40; s++) DataUtil.SaveGameData(1, s, 3);
+        for (int s = 20; s <= 40; s++) DataUtil.SaveGameData(2, s, 3);
+    }
+
     [Fact]
     public void ClearingWithEnoughStarsOpensTheNextWorld()
     {
-        for (int s = 10; s <= 40; s++) DataUtil.SaveGameData(1, s, 3);
-        WinShortLevel("1", "3");
+        StarsUpToWorldTwo();
+        WinShortLevel("2", "3");
         Assert.Equal("Congratulations! A new world is open.", Text("GUI Root/PopupContainer/AlertContainer/Message"));
-        Assert.Equal(2, DataUtil.GetOpenedWorld());
-        Assert.True(DataUtil.IsOpenWorldPopShowed(1));
+        Assert.Equal(3, DataUtil.GetOpenedWorld());
+        Assert.True(DataUtil.IsOpenWorldPopShowed(2));
         Tap("GUI Root/PopupContainer/AlertContainer/OkButton");
         Assert.True(Active(Result));
     }
@@ -124,6 +132,16 @@ public class ResultTests : LevelTest
         Tap("GUI Root/PopupContainer/AlertContainer/OkButton");
         Wait(1);
         Assert.Equal("StageSelectScene2", Engine.LoadedLevel);
+    }
+
+    [Fact]
+    public void NextAfterTheLastStageCountsTheStarsOfTheWorldsSoFar()
+    {
+        StarsUpToWorldTwo();
+        WinShortLevel("2", "40");
+        Tap("GUI Root/PopupContainer/AlertContainer/OkButton");
+        Tap(Result + "/Next");
+        Assert.Equal(new[] { 3, 1 }, DataUtil.GetSelectedStage());
     }
 
     [Fact]
