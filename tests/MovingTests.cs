@@ -61,14 +61,20 @@ public class MovingTests : LevelTest
         Assert.Equal("ground_0|3", Global.landGround.name);
     }
 
-    [Fact]
-    public void ClimbsALadderUpAndDown()
+    // From the entrance up the ladder at col 6 to row 4.
+    void Climb()
     {
         Floors();
         Play(9, 1);
         WalkTo(380);
         Commands.Key(KeyCode.UpArrow, 2.6f);
         Wait(1);
+    }
+
+    [Fact]
+    public void ClimbsALadderUpAndDown()
+    {
+        Climb();
         Assert.Equal(165, ManAt.y, 1);
         Assert.Equal(-50, ManAt.z);
         Assert.Equal("ground_4|6", Global.landGround.name);
@@ -83,10 +89,7 @@ public class MovingTests : LevelTest
     [Fact]
     public void ALongFallKills()
     {
-        Floors();
-        Play(9, 1);
-        WalkTo(380);
-        Commands.Key(KeyCode.UpArrow, 2.6f);
+        Climb();
         Engine.Press(KeyCode.RightArrow);
         Wait(2.5f);
         Engine.Release(KeyCode.RightArrow);

@@ -109,7 +109,7 @@ namespace UnityEngine
         // A contact between two bodies, reported at the next fixed step (enter) and ended at the one after (exit).
         public static void Collide(GameObject a, GameObject b) { contacts.Add(new[] { a, b }); }
 
-        public static void Later(Action action) { later.Add(action); }
+        internal static void Later(Action action) { later.Add(action); }
 
         // Application.LoadLevel: the scene changes at the end of the frame.
         internal static void RequestLevel(string name) { pendingLevel = name; }
