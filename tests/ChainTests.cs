@@ -102,7 +102,7 @@ public class ChainTests : LevelTest
         Wait(0.1f);
         Assert.Null(Commands.Find("GroundContainer/ground_0|2"));
         Assert.Equal(126, Stick(0, 1).transform.localPosition.x);
-        Assert.Equal(2, Player.Commands.Find("StickContainer").GetComponentsInChildren<StickControl>().Length);
+        Assert.Equal(2, Commands.Find("StickContainer").GetComponentsInChildren<StickControl>().Length);
     }
 
     [Fact]

@@ -32,14 +32,16 @@ public class UnityPlayerActivity
             Debug.Log("activity: purchase of pack " + pack + " not paid");
             return;
         }
-        GameObject plugin = GameObject.Find("NativePlugin");
-        if (plugin != null) plugin.SendMessage("PurchaseSuccess", "key" + pack);
+        ToPlugin("PurchaseSuccess", "key" + pack);
     }
 
     // The market's prices, as the Java side sends them once billing is set up ("p1|p2|p3|p4|p5").
-    public static void SendPrices(string prices)
+    public static void SendPrices(string prices) { ToPlugin("SetPriceInfo", prices); }
+
+    // UnitySendMessage to the game's NativePlugin object.
+    static void ToPlugin(string method, string value)
     {
         GameObject plugin = GameObject.Find("NativePlugin");
-        if (plugin != null) plugin.SendMessage("SetPriceInfo", prices);
+        if (plugin != null) plugin.SendMessage(method, value);
     }
 }

@@ -20,7 +20,7 @@ public static class ES2
     class Spec
     {
         public string file, tag = "", password;
-        public bool encrypt;
+        public bool encrypt, hasTag;
     }
 
     static Spec Parse(string path)
@@ -34,7 +34,7 @@ public static class ES2
             {
                 int eq = pair.IndexOf('=');
                 string key = eq < 0 ? pair : pair.Substring(0, eq), value = eq < 0 ? "" : pair.Substring(eq + 1);
-                if (key == "tag") spec.tag = value;
+                if (key == "tag") { spec.tag = value; spec.hasTag = true; }
                 else if (key == "encrypt") spec.encrypt = value == "true";
                 else if (key == "password") spec.password = value;
                 else if (key == "savelocation") resources = value == "resources";
@@ -77,14 +77,14 @@ public static class ES2
     public static bool Exists(string path)
     {
         Spec spec = Parse(path);
-        return File.Exists(spec.file) && (path.IndexOf("tag=", StringComparison.Ordinal) < 0 || Read(spec.file).ContainsKey(spec.tag));
+        return File.Exists(spec.file) && (!spec.hasTag || Read(spec.file).ContainsKey(spec.tag));
     }
 
     // Without a tag the whole file goes; with one, only that tag.
     public static void Delete(string path)
     {
         Spec spec = Parse(path);
-        if (path.IndexOf("tag=", StringComparison.Ordinal) < 0) { File.Delete(spec.file); return; }
+        if (!spec.hasTag) { File.Delete(spec.file); return; }
         var tags = Read(spec.file);
         if (tags.Remove(spec.tag)) Write(spec.file, tags);
     }
