@@ -24,11 +24,12 @@ public class MakeMapGm : MonoBehaviour {
 	public ManController charactor;
 
 	private _GameManager gm;
-	private bool isResultSent;
 
 	void Awake () {
 		gm = GetComponent<_GameManager>();
 		stickList.Clear();
+		gm.manCtr = charactor;
+		GetComponent<JoyStickController>().setCharactor(charactor);
 		int[] stage = DataUtil.GetSelectedStage();
 		object[] data = DataUtil.GetMapInfo(stage[0].ToString(), stage[1].ToString());
 		if(data == null) {
@@ -44,8 +45,6 @@ public class MakeMapGm : MonoBehaviour {
 		foreach(MapInfo info in (List<MapInfo>)data[0]) {
 			Build(info);
 		}
-		gm.manCtr = charactor;
-		GetComponent<JoyStickController>().setCharactor(charactor);
 	}
 
 	void Start () {
@@ -127,7 +126,7 @@ public class MakeMapGm : MonoBehaviour {
 	}
 
 	IEnumerator ChainCheck() {
-		while(!isResultSent) {
+		while(!IsEnded()) {
 			yield return new WaitForSeconds(0.5f);
 			bool isRunning = false;
 			bool isStanding = false;
@@ -158,12 +157,17 @@ public class MakeMapGm : MonoBehaviour {
 		SendResult(isComplete, null);
 	}
 
+	// The level has ended: a result sent here or any Misson, the clock running out (isResult), or a
+	// death (Die shows the fail popup without Misson).
+	bool IsEnded() {
+		return gm.isResult || gm.failPopContainer.activeSelf;
+	}
+
 	// Only the first result counts; a failure's key is the reason the fail popup shows.
 	public void SendResult(bool isSuccess, string key) {
-		if(isResultSent) {
+		if(IsEnded()) {
 			return;
 		}
-		isResultSent = true;
 		if(!isSuccess) {
 			SL_NGUILabel reason = gm.reasonLabel.GetComponent<SL_NGUILabel>();
 			reason.localizedKey = key;

@@ -82,14 +82,26 @@ public class ResultTests : LevelTest
     }
 
     [Fact]
-    public void TimeRunningOutFails()
+    public void TimeRunningOutFailsAndTheChainChangesNothingAfter()
     {
         Play(1, 2);
+        Push(110);
         Gm.gameTime = 0.5f;
         Wait(3);
         Assert.True(Active(Fail));
+        Settle(Stick(0, 2));
+        Wait(1);
         Assert.Equal("Time is up.", Reason);
         Assert.True(Get<AdMobManager>("AdMob").bannerShown);
+    }
+
+    [Fact]
+    public void StageWithoutALevelFileFailsAsAFall()
+    {
+        Play(7, 1);
+        Assert.Contains("no map : 7_1", Log);
+        Assert.True(Active(Fail));
+        Assert.Equal("You fell too far.", Reason);
     }
 
     [Fact]
