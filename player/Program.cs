@@ -21,6 +21,7 @@ namespace Player
                 {
                     case "--data": Application.persistentDataPath = Path.GetFullPath(value); break;
                     case "--version-url": Constants.VersionCheckUrl = value; break;
+                    case "--server-version": VersionServer.Version = value; Constants.VersionCheckUrl = VersionServer.Start(); break;
                     case "--app-version": UnityPlayerActivity.AppVersion = value; break;
                     case "--whaff": UnityPlayerActivity.WhaffInstalled = value; break;
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;

@@ -1,12 +1,9 @@
 // Test helper: every test starts from a fresh save folder, a fresh Unity stand-in and the static
 // fields a real app starts with, loads its scenes through the player's builders and drives them as a
-// player would. The data folder is a copy of the build's Resources; the version check goes to a
-// server of the tests' own on loopback.
+// player would. The data folder is a copy of the build's Resources; the version check goes to the
+// version server stand-in.
 using System;
 using System.IO;
-using System.Net;
-using System.Text;
-using System.Threading;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -18,8 +15,6 @@ public abstract class GameTest : IDisposable
     static readonly string Root = Path.Combine(Path.GetTempPath(), "domino-tests-" + Environment.ProcessId);
     protected static readonly string SaveDir = Path.Combine(Root, "save");
     protected static readonly string DataDir = Path.Combine(Root, "data");
-    protected static string ServerVersion = "1";
-    static readonly HttpListener Server = new HttpListener();
     static readonly string ServerUrl;
     readonly StringWriter log = new StringWriter();
 
@@ -34,25 +29,7 @@ public abstract class GameTest : IDisposable
             File.Copy(file, target, true);
         }
         SceneBook.Register();
-        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        ServerUrl = "http://127.0.0.1:" + port + "/version/";
-        Server.Prefixes.Add(ServerUrl);
-        Server.Start();
-        new Thread(Serve) { IsBackground = true }.Start();
-    }
-
-    static void Serve()
-    {
-        while (true)
-        {
-            HttpListenerContext context = Server.GetContext();
-            byte[] body = Encoding.UTF8.GetBytes("{\"android_versoin\": \"" + ServerVersion + "\"}");
-            context.Response.OutputStream.Write(body, 0, body.Length);
-            context.Response.Close();
-        }
+        ServerUrl = VersionServer.Start();
     }
 
     protected GameTest()
@@ -74,7 +51,7 @@ public abstract class GameTest : IDisposable
         UnityPlayerActivity.WhaffInstalled = "N";
         UnityPlayerActivity.AppVersion = "1";
         UnityPlayerActivity.Paid = false;
-        ServerVersion = "1";
+        VersionServer.Version = "1";
         Constants.VersionCheckUrl = ServerUrl;
         Console.SetOut(log);
     }

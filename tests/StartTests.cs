@@ -11,7 +11,7 @@ public class StartTests : GameTest
     [Fact]
     public void NewerServerVersionStaysOnTheSplashWithTheUpdateAlert()
     {
-        ServerVersion = "2";
+        VersionServer.Version = "2";
         Engine.LoadScene("Splash");
         Wait(3);
 
