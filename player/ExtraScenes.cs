@@ -1,5 +1,6 @@
 // Screens that no other scene loads, each in a scene of its own: the world pages (WorldGm), the stage
 // grid (StageSelectGm) and the loading screen (Loading).
+using System.Collections;
 using UnityEngine;
 using static Player.Build;
 
@@ -60,6 +61,26 @@ namespace Player
         {
             GameObject go = Go("Loading");
             Add<Loading>(go).LoadingLabel = Label(go, "Label", "Loading");
+            Add<LoadingAnimation>(go);
+        }
+    }
+
+    // The loading screen's animation, whose events call Loading: IncreaseStatus every 0.2 s for two
+    // cycles of the dots, then LoadStart with the title, then LoadComplete once it has loaded.
+    public class LoadingAnimation : MonoBehaviour
+    {
+        void Start() { StartCoroutine(Play()); }
+
+        IEnumerator Play()
+        {
+            for (int i = 0; i < 10; i++)
+            {
+                yield return new WaitForSeconds(0.2f);
+                SendMessage("IncreaseStatus");
+            }
+            gameObject.SendMessage("LoadStart", "MainScene");
+            yield return null;
+            SendMessage("LoadComplete");
         }
     }
 }

@@ -66,19 +66,16 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void LoadingScreenOutlivesTheLoadUntilItCompletes()
+    public void LoadingScreenCyclesItsDotsAndOutlivesTheLoadUntilItCompletes()
     {
         Open("LoadingScene");
-        Loading loading = Get<Loading>("Loading");
-        string[] shown = Enumerable.Range(0, 6).Select(i => { loading.IncreaseStatus(); return Text("Loading/Label"); }).ToArray();
+        string[] shown = Enumerable.Range(0, 6).Select(i => { Wait(0.2f); return Text("Loading/Label"); }).ToArray();
         Assert.Equal(new[] { "Loading.", "Loading..", "Loading...", "Loading....", "Loading", "Loading." }, shown);
 
-        loading.LoadStart("MainScene");
-        Wait(0.1f);
+        Wait(0.8f);
         Assert.Equal("MainScene", Engine.LoadedLevel);
         Assert.NotNull(GameObject.Find("Loading"));
-        loading.LoadComplete();
-        Wait(0.1f);
+        Engine.Step();
         Assert.Null(GameObject.Find("Loading"));
     }
 }
