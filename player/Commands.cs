@@ -1,5 +1,5 @@
 // The player's commands, one a line (tests drive the game with the same calls):
-//   scene NAME | click PATH | key KEY [SECONDS] | stick ANGLE SECONDS | swipe DY | collide A B |
+//   scene NAME | click PATH [N] | key KEY [SECONDS] | stick ANGLE SECONDS | swipe DY | collide A B |
 //   velocity NAME X Y Z | wait SECONDS | show PATH | tree | quit
 using System;
 using System.Globalization;
@@ -23,7 +23,14 @@ namespace Player
                 {
                     case "": return null;
                     case "scene": Engine.LoadScene(arg); Engine.Step(); return null;
-                    case "click": return Click(arg) ? null : "no active object " + arg;
+                    case "click":
+                        {
+                            int n = 1;
+                            int space = arg.LastIndexOf(' ');
+                            if (space > 0 && int.TryParse(arg.Substring(space + 1), out n)) arg = arg.Substring(0, space);
+                            else n = 1;
+                            return Click(arg, n) ? null : "no active object " + arg;
+                        }
                     case "key":
                         {
                             string[] a = arg.Split(' ');
@@ -75,21 +82,22 @@ namespace Player
         {
             GameObject active = GameObject.Find(path);
             if (active != null) return active;
-            string[] parts = path.Split('/');
-            foreach (var go in Engine.SceneObjects())
-            {
-                Transform t = go.transform;
-                int i = parts.Length - 1;
-                for (; i >= 0 && t != null && t.name == parts[i]; i--) t = t.parent;
-                if (i < 0) return go;
-            }
-            return null;
+            return Engine.SceneObjects().FirstOrDefault(go => At(go, path));
         }
 
-        // A tap: the object must be active; its listeners get NGUI's OnClick message.
-        public static bool Click(string path)
+        static bool At(GameObject go, string path)
         {
-            GameObject go = GameObject.Find(path);
+            string[] parts = path.Split('/');
+            Transform t = go.transform;
+            int i = parts.Length - 1;
+            for (; i >= 0 && t != null && t.name == parts[i]; i--) t = t.parent;
+            return i < 0;
+        }
+
+        // A tap on the nth active object at the path (1 the first): its listeners get NGUI's OnClick message.
+        public static bool Click(string path, int n = 1)
+        {
+            GameObject go = Engine.SceneObjects().Where(g => g.activeInHierarchy && At(g, path)).Skip(n - 1).FirstOrDefault();
             if (go == null) return false;
             go.SendMessage("OnClick");
             Engine.Step();
@@ -145,6 +153,12 @@ namespace Player
             if (label != null) sb.Append(" label=\"" + label.text.Replace("\n", "\\n") + "\"");
             UISprite sprite = go.GetComponent<UISprite>();
             if (sprite != null) sb.Append(" sprite=" + sprite.spriteName);
+            TouchController touch = go.GetComponent<TouchController>();
+            if (touch != null)
+            {
+                Rect r = touch.GetStick(0).GetBaseDisplayRect(true);
+                sb.Append(string.Format(Inv, " stick=(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", r.x, r.y, r.width, r.height));
+            }
             sb.Append(" at " + go.transform.localPosition);
             return sb.ToString();
         }

@@ -11,9 +11,10 @@ namespace Player
         {
             GameObject gmObject = Go("_GM");
             _GameManager gm = Add<_GameManager>(gmObject);
+            // The controller is laid out (JoyStickController.Start) before MakeMapGm.Start places the game button from it
+            JoyStickController joy = Add<JoyStickController>(gmObject);
             MakeMapGm map = Add<MakeMapGm>(gmObject);
             CameraZoom zoom = Add<CameraZoom>(gmObject);
-            JoyStickController joy = Add<JoyStickController>(gmObject);
             Audio("effect", "domino", "move", "dance", "alarm", "music", "danceeffect");
             gm.LoadLevel = LoadLevel();
             gm.admobManager = Add<AdMobManager>(Go("AdMob"));

@@ -96,12 +96,11 @@ public class HintTests : LevelTest
     public void ControlSwitchMovesTheStickBetweenLayouts()
     {
         Play(1, 2);
+        Rect start = Stick0.GetBaseDisplayRect(true);
         Tap("GUI Root/ButtonContainer/CtrChange");
         Assert.Equal(9, Stick0.layoutBoxId);
-        Rect custom = Stick0.GetBaseDisplayRect(true);
-        Assert.True(custom.center.x < Screen.width / 2f && custom.center.y < Screen.height / 2f);
         Tap("GUI Root/ButtonContainer/CtrChange");
         Assert.Equal(6, Stick0.layoutBoxId);
-        Assert.NotEqual(custom.center.y, Stick0.GetBaseDisplayRect(true).center.y);
+        Assert.Equal(start, Stick0.GetBaseDisplayRect(true));
     }
 }

@@ -38,8 +38,8 @@ public class ScreenTests : GameTest
         Assert.Equal(Enumerable.Range(1, 24).Select(i => i.ToString()), labels.Select(l => l.text));
         Assert.Equal(27, PlayerPrefs.GetInt("ClearStage"));
 
-        labels[4].transform.parent.gameObject.SendMessage("OnClick");
-        Assert.Equal("5", PlayerPrefs.GetString("FileName"));
+        Assert.Null(Commands.Execute("click StageGrid/LevelContainer/Level 7"));
+        Assert.Equal("7", PlayerPrefs.GetString("FileName"));
         Wait(0.4f);
         Assert.True(Active("EmTransitionCloseGamePlay"));
 

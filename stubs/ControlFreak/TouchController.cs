@@ -32,7 +32,7 @@ public class TouchController : MonoBehaviour
             layoutBoxes[i] = new LayoutBox("Box" + i, (i % 2) * 0.5f, 0.5f, 0.5f, 0.5f, LayoutAnchor.BottomLeft);
     }
 
-    public void InitController() { }
+    public void InitController() { SetLayoutDirtyFlag(); }
 
     public TouchStick GetStick(int id) { return sticks[id]; }
 
@@ -55,7 +55,7 @@ public class TouchStick
 {
     public bool codeCustomLayout;
     public int layoutBoxId = 6;
-    internal Rect baseRect = new Rect(100, 496, 144, 144);
+    internal Rect baseRect;
     bool enabled = true;
     float angle, tilt;
 
