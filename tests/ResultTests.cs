@@ -45,7 +45,7 @@ public class ResultTests : LevelTest
         Assert.Equal("33", Text("GUI Root/ButtonContainer/key/keyLabel"));
         Assert.StartsWith("B-Boy World's Stage 2", Text(Result + "/ResultTime"));
         Assert.EndsWith("Move : 1 / 2", Text(Result + "/ResultTime"));
-        Assert.True(Get<AdMobManager>("AdMob").bannerShown);
+        Assert.Contains("AdMob: banner shown", Log);
     }
 
     [Fact]
@@ -92,7 +92,7 @@ public class ResultTests : LevelTest
         Settle(Stick(0, 2));
         Wait(1);
         Assert.Equal("Time is up.", Reason);
-        Assert.True(Get<AdMobManager>("AdMob").bannerShown);
+        Assert.Contains("AdMob: banner shown", Log);
     }
 
     [Fact]

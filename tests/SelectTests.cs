@@ -196,7 +196,7 @@ public class SelectTests : GameTest
     public void StoreSellsKeyPacksThroughBilling()
     {
         Open("StageSelectScene2");
-        UnityPlayerActivity.SendPrices("$1|$3|$5|$10|$50");
+        GameObject.Find("NativePlugin").SendMessage("SetPriceInfo", "$1|$3|$5|$10|$50");
         Wait(1.1f);
         Tap("GUI Root/BMUI/key");
         Wait(0.1f);

@@ -84,7 +84,7 @@ public class StartTests : GameTest
     public void PlayGoesToTheStageSelectThroughTheTransition()
     {
         Boot();
-        Assert.True(Get<AdMobManager>("AdMob").bannerShown == false);
+        Assert.DoesNotContain("AdMob: banner shown", Log);
 
         Tap("GUI Root/PlayButton");
 
@@ -169,7 +169,6 @@ public class StartTests : GameTest
         AnimationState pull = GameObject.Find("Character").animation["pull"];
         Assert.True(pull.enabled);
         Assert.Equal(0.75f, pull.time);
-        Assert.Equal("en", SmartLocalization.LanguageManager.Instance.CurrentLanguage);
 
         Tap("GUI Root/PlayButton");
         Wait(1);

@@ -1,12 +1,10 @@
-// Plain stand-in for the AdMob banner behind AdMobManager: no ad is fetched; it only knows whether
-// the banner is shown.
+// Plain stand-in for the AdMob banner behind AdMobManager: no ad is fetched; it logs the banner
+// being shown and hidden.
 using UnityEngine;
 
 public class AdMobManager : MonoBehaviour
 {
-    public bool bannerShown;
+    public void Show() { Debug.Log("AdMob: banner shown"); }
 
-    public void Show() { bannerShown = true; Debug.Log("AdMob: banner shown"); }
-
-    public void Hide() { bannerShown = false; Debug.Log("AdMob: banner hidden"); }
+    public void Hide() { Debug.Log("AdMob: banner hidden"); }
 }

@@ -13,15 +13,13 @@ public class UnityPlayerActivity
     public static string AppVersion = "1";
     public static bool Paid;
 
-    public bool progressShown;
-
     public string IsWhaff() { return WhaffInstalled; }
 
     public string Version() { return AppVersion; }
 
-    public void ShowProgress() { progressShown = true; Debug.Log("activity: progress shown"); }
+    public void ShowProgress() { Debug.Log("activity: progress shown"); }
 
-    public void HideProgress() { progressShown = false; Debug.Log("activity: progress hidden"); }
+    public void HideProgress() { Debug.Log("activity: progress hidden"); }
 
     public void MarketMove() { Debug.Log("activity: market link opened"); }
 
@@ -34,9 +32,6 @@ public class UnityPlayerActivity
         }
         ToPlugin("PurchaseSuccess", "key" + pack);
     }
-
-    // The market's prices, as the Java side sends them once billing is set up ("p1|p2|p3|p4|p5").
-    public static void SendPrices(string prices) { ToPlugin("SetPriceInfo", prices); }
 
     // UnitySendMessage to the game's NativePlugin object.
     static void ToPlugin(string method, string value)

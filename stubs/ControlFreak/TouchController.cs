@@ -6,19 +6,15 @@ public enum TouchCoordSys { Screen }
 
 public class TouchController : MonoBehaviour
 {
-    public enum LayoutAnchor { BottomLeft, BottomRight, TopLeft, TopRight }
+    public enum LayoutAnchor { BottomLeft, TopLeft }
 
     public class LayoutBox
     {
-        public string name;
         public Rect normalized;
-        public LayoutAnchor anchor;
 
         public LayoutBox(string name, float x, float y, float width, float height, LayoutAnchor anchor)
         {
-            this.name = name;
             normalized = new Rect(x, y, width, height);
-            this.anchor = anchor;
         }
     }
 
@@ -59,8 +55,6 @@ public class TouchStick
     bool enabled = true;
     float angle, tilt;
 
-    public bool guiVisible = true;
-
     // The player's input: 0 = up, 90 = right, 180 = down, -90 = left.
     public void Hold(float angle) { this.angle = angle; tilt = 1; }
     public void Release() { tilt = 0; }
@@ -69,8 +63,8 @@ public class TouchStick
     public float GetTilt() { return enabled ? tilt : 0; }
     public void Disable(bool resetState) { enabled = false; if (resetState) tilt = 0; }
     public void Enable(bool resetState) { enabled = true; }
-    public void DisableGUI() { guiVisible = false; }
-    public void EnableGUI() { guiVisible = true; }
+    public void DisableGUI() { }
+    public void EnableGUI() { }
     public Rect GetBaseDisplayRect(bool applyClipping) { return baseRect; }
 }
 

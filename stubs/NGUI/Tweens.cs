@@ -4,7 +4,7 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
+    public enum Method { Linear, EaseIn, EaseOut }
 
     public Method method = Method.Linear;
     public float duration = 1f;
@@ -27,8 +27,6 @@ public abstract class UITweener : MonoBehaviour
         Sample(factor);
     }
 
-    public abstract void SetStartToCurrentValue();
-
     protected abstract void Sample(float f);
 
     void Update()
@@ -39,7 +37,6 @@ public abstract class UITweener : MonoBehaviour
         float f = factor;
         if (method == Method.EaseIn) f = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - f));
         else if (method == Method.EaseOut) f = Mathf.Sin(0.5f * Mathf.PI * f);
-        else if (method == Method.EaseInOut) f = f - Mathf.Sin(f * 2f * Mathf.PI) / (2f * Mathf.PI);
         Sample(f);
         if (done) enabled = false;
     }
@@ -50,28 +47,26 @@ public abstract class UITweener : MonoBehaviour
 public class TweenPosition : UITweener
 {
     public Vector3 from, to;
-    public override void SetStartToCurrentValue() { from = transform.localPosition; }
+    public void SetStartToCurrentValue() { from = transform.localPosition; }
     protected override void Sample(float f) { transform.localPosition = Lerp(from, to, f); }
 }
 
 public class TweenRotation : UITweener
 {
     public Vector3 from, to;
-    public override void SetStartToCurrentValue() { from = transform.localEulerAngles; }
+    public void SetStartToCurrentValue() { from = transform.localEulerAngles; }
     protected override void Sample(float f) { transform.localRotation = Quaternion.Euler(Lerp(from, to, f)); }
 }
 
 public class TweenScale : UITweener
 {
     public Vector3 from = Vector3.one, to = Vector3.one;
-    public override void SetStartToCurrentValue() { from = transform.localScale; }
     protected override void Sample(float f) { transform.localScale = Lerp(from, to, f); }
 }
 
 public class TweenColor : UITweener
 {
     public Color from = Color.white, to = Color.white;
-    public override void SetStartToCurrentValue() { from = GetComponent<UIWidget>().color; }
     protected override void Sample(float f)
     {
         UIWidget w = GetComponent<UIWidget>();
@@ -82,7 +77,6 @@ public class TweenColor : UITweener
 public class TweenAlpha : UITweener
 {
     public float from = 1, to = 1;
-    public override void SetStartToCurrentValue() { from = GetComponent<UIWidget>().alpha; }
     protected override void Sample(float f)
     {
         UIWidget w = GetComponent<UIWidget>();

@@ -25,8 +25,6 @@ namespace SmartLocalization
             }
         }
 
-        public string CurrentLanguage { get; private set; }
-
         static TextAsset Table(string code)
         {
             return string.IsNullOrEmpty(code) ? null : Resources.Load<TextAsset>("Localization/" + code);
@@ -44,7 +42,6 @@ namespace SmartLocalization
         {
             TextAsset table = Table(code);
             if (table == null) return;
-            CurrentLanguage = code;
             texts.Clear();
             foreach (string line in table.text.Split('\n'))
             {

@@ -52,7 +52,7 @@ namespace UnityEngine
             Input.held.Clear(); Input.down.Clear(); Input.up.Clear();
             pendingLevel = null; LoadedLevel = ""; QuitRequested = false;
             frameCount = 0; fixedSteps = 0; now = 0; fixedAccum = 0; building = 0; prefabMode = false;
-            Time.time = 0; Time.scale = 1;
+            Time.scale = 1;
             Random.source = new System.Random(1);
         }
 
@@ -76,7 +76,6 @@ namespace UnityEngine
             frameCount++;
             double dt = Time.frameTime * Time.scale;
             now += dt;
-            Time.time = (float)now;
             foreach (var action in later.ToArray()) { later.Remove(action); action(); }
             RunStarts();
             fixedAccum += dt;

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal static float scale = 1;
         internal static bool inFixedStep;
         public const float frameTime = 1f / 60;
-        public static float time { get; internal set; }
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameTime * scale; } }
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static float timeScale { get { return scale; } set { scale = value; } }
@@ -137,7 +136,6 @@ namespace UnityEngine
             try { request.Wait(); } catch (AggregateException) { }
         }
 
-        public bool isDone { get { return request.IsCompleted; } }
         public string text { get { Wait(); return request.IsCompletedSuccessfully ? request.Result : ""; } }
         public string error
         {
