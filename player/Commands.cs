@@ -25,7 +25,7 @@ namespace Player
                     case "scene": Engine.LoadScene(arg); Engine.Step(); return null;
                     case "click":
                         {
-                            int n = 1;
+                            int n;
                             int space = arg.LastIndexOf(' ');
                             if (space > 0 && int.TryParse(arg.Substring(space + 1), out n)) arg = arg.Substring(0, space);
                             else n = 1;

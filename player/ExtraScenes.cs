@@ -76,11 +76,11 @@ namespace Player
             for (int i = 0; i < 10; i++)
             {
                 yield return new WaitForSeconds(0.2f);
-                SendMessage("IncreaseStatus");
+                gameObject.SendMessage("IncreaseStatus");
             }
             gameObject.SendMessage("LoadStart", "MainScene");
             yield return null;
-            SendMessage("LoadComplete");
+            gameObject.SendMessage("LoadComplete");
         }
     }
 }

@@ -11,7 +11,7 @@ namespace Player
         {
             GameObject gmObject = Go("_GM");
             _GameManager gm = Add<_GameManager>(gmObject);
-            // The controller is laid out (JoyStickController.Start) before MakeMapGm.Start places the game button from it
+            // JoyStickController.Start lays the controller out before MakeMapGm.Start places the game button from it
             JoyStickController joy = Add<JoyStickController>(gmObject);
             MakeMapGm map = Add<MakeMapGm>(gmObject);
             CameraZoom zoom = Add<CameraZoom>(gmObject);
