@@ -82,12 +82,12 @@ namespace Player
         {
             GameObject active = GameObject.Find(path);
             if (active != null) return active;
-            return Engine.SceneObjects().FirstOrDefault(go => At(go, path));
+            string[] parts = path.Split('/');
+            return Engine.SceneObjects().FirstOrDefault(go => At(go, parts));
         }
 
-        static bool At(GameObject go, string path)
+        static bool At(GameObject go, string[] parts)
         {
-            string[] parts = path.Split('/');
             Transform t = go.transform;
             int i = parts.Length - 1;
             for (; i >= 0 && t != null && t.name == parts[i]; i--) t = t.parent;
@@ -97,7 +97,8 @@ namespace Player
         // A tap on the nth active object at the path (1 the first): its listeners get NGUI's OnClick message.
         public static bool Click(string path, int n = 1)
         {
-            GameObject go = Engine.SceneObjects().Where(g => g.activeInHierarchy && At(g, path)).Skip(n - 1).FirstOrDefault();
+            string[] parts = path.Split('/');
+            GameObject go = Engine.SceneObjects().Where(g => g.activeInHierarchy && At(g, parts)).Skip(n - 1).FirstOrDefault();
             if (go == null) return false;
             go.SendMessage("OnClick");
             Engine.Step();
