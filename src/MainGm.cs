@@ -280,7 +280,7 @@ public class MainGm : MonoBehaviour
         // Brings any angle into 0 to 360; for -30 it returns -30 + 360 = 330, for 750 it returns
         // 750 - 720 = 30.
         if (angle < 0)
-            return angle + (360 * (int)((angle / 360) + 1));
+            return angle + (360 * (int)((-angle / 360) + 1));
         else if (angle > 360)
             return angle - (360 * (int)(angle / 360));
         return angle;

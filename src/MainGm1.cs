@@ -149,7 +149,7 @@ public class MainGm1 : MonoBehaviour
     {
         // Brings any angle into 0 to 360; -30 gives 330, 750 gives 30.
         if (angle < 0)
-            return angle + (360 * (int)((angle / 360) + 1));
+            return angle + (360 * (int)((-angle / 360) + 1));
         else if (angle > 360)
             return angle - (360 * (int)(angle / 360));
         return angle;

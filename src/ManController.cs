@@ -1132,6 +1132,7 @@ public class ManController : MonoBehaviour {
 	}
 
 	public IEnumerator fallDie(string reason){
+		isGameOver = true;
 		yield return null;
 		Global.isContorlBlock = true;
 		NormalAction ();
@@ -1140,7 +1141,6 @@ public class ManController : MonoBehaviour {
 		gameManager.exitLabel.SetActive (false);
 		gameManager.isTimeStop = true;
 		MasterAudio.StopBus ("move");
-		isGameOver = true;
 		cameraZoom.isFocus = true;
 		animation.Play ("falldie");		
 		animation ["falldie"].speed = 1.4f;
@@ -1269,8 +1269,8 @@ public class ManController : MonoBehaviour {
 		if (gameManager.isTutorialFirst && !gameManager.totorialButtonLock) {
 			GameButton.SetActive (false);
 		}
-		// A y below -100 counts as falling out of the map. isGameOver is set inside fallDie after
-		// a one-frame yield, so this check can start a second coroutine on the next frame.
+		// A y below -100 counts as falling out of the map. fallDie sets isGameOver at once, so
+		// this check starts it only once.
 		if (transform.localPosition.y < -100 && !isGameOver) {
 			MasterAudio.PlaySound ("falldiedeep");
 			StartCoroutine (fallDie ("FAIL1"));
@@ -1492,13 +1492,14 @@ public class ManController : MonoBehaviour {
 
 	/// <summary>
 	/// Leaves the ladder for the walk lane. The player is placed 6 units above landGround when
-	/// stepping off, or 50 units below the last trigger when dropped sideways.
+	/// stepping off or when no ladder trigger is left, or 50 units below the last trigger when
+	/// dropped sideways.
 	/// </summary>
 	void LadderModeEnd(bool isUpDown){		
 		isLadderDownFirst = true;
 		CharactorAreaReset ();
 		Vector3 position = controller.transform.localPosition;
-		if (isUpDown || direction == 2) {
+		if (isUpDown || direction == 2 || Global.ladderInfo.Count == 0) {
 			position.x = Global.landGround.transform.localPosition.x;
 			position.y = Global.landGround.transform.localPosition.y + 6;
 		} else {

@@ -279,9 +279,9 @@ public class StickControl : MonoBehaviour {
 			// side, so a stick slowed by a contact still finishes falling.
 			float deviance = 150; //90도에서부터 오차율
 			SpecialNameLog("## " + z);
-			if(isRight && ((360 >= z && z >= 345f ) || (0 <= z && z <= deviance) )){
+			if(isRight && ( (0 <= z && z <= 15) || (360 - deviance <= z && z <= 360) )){
 				rigidbody.AddTorque(0, 0, -100 * Time.fixedDeltaTime);
-			}else if(!isRight && ( (0 <= z && z <= 15) || (360 - deviance <= z && z <= 360) ) ){
+			}else if(!isRight && ((360 >= z && z >= 345f ) || (0 <= z && z <= deviance) )){
 				SpecialNameLog("AddTorque " + z);
 				rigidbody.AddTorque(0, 0, 100 * Time.fixedDeltaTime);
 			}

@@ -7,6 +7,7 @@ public class UnityAdMgr : MonoBehaviour {
 	// UnityAd Etc.Ready
 	private bool isInit = false;
 	private bool isShowWaiting = false;
+	private bool isTimeCheckStarted = false;
 	public static bool isShow = false;
 
 	// UI Btn initial
@@ -25,7 +26,8 @@ public class UnityAdMgr : MonoBehaviour {
 	// Called From GM Scene
 	public void sceneChanged() {
 		// This object survives scene loads, so Unity calls Start only once. Calling it again finds
-		// the gift button in the new scene and reloads the saved view time.
+		// the gift button in the new scene and reloads the saved view time; the one time check
+		// already running goes on with them.
 		Start();
 	}
 	
@@ -34,7 +36,10 @@ public class UnityAdMgr : MonoBehaviour {
 		Debug.Log("adViewTime:" + adViewTime);
 		giftBtn = GameObject.Find("GUI Root/BMUI/GiftObject");
 		giftVisible = true;
-		StartCoroutine(adTimeCheck());
+		if(!isTimeCheckStarted) {
+			isTimeCheckStarted = true;
+			StartCoroutine(adTimeCheck());
+		}
 	}
 
 	// Ad 15min Check
@@ -80,6 +85,7 @@ public class UnityAdMgr : MonoBehaviour {
 		// Yields each frame until Update has seen Advertisement.isReady.
 		while (!isInit)
 			yield return 0;
+		isInit = false;		// The next ad waits for readiness again
 		
 		isShow = true;			// Ad Ready is true
 
@@ -87,11 +93,15 @@ public class UnityAdMgr : MonoBehaviour {
 
 		ShowOptions opt = new ShowOptions ();
 		opt.pause = true;
-		// The reward goes to the _GM script that matches the loaded scene name; any other scene
-		// gets no reward, but the cooldown still restarts.
+		// A watched ad's reward goes to the _GM script that matches the loaded scene name; any
+		// other scene gets no reward, but the cooldown still restarts. A skipped or failed ad
+		// gives nothing and leaves the cooldown as it was.
 		opt.resultCallback = delegate(ShowResult result) {
 				isShow = false;		// After Ad Ready is false
 				Debug.Log("show~:" + result);
+				if(result != ShowResult.Finished) {
+					return;
+				}
 				if(Application.loadedLevelName == "StageSelectScene2") {
 					// World INformation
 					WorldManager worldMgr = GameObject.Find("_GM").GetComponent<WorldManager>();

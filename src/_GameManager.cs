@@ -668,7 +668,7 @@ public class _GameManager : MonoBehaviour
         isStart = true;
 
         // When no stick has been touched, the name cached from an earlier start is used to find it
-        // again. If none was cached, the start is dropped, and isStart stays true.
+        // again. If none was cached, the start is dropped, and a later start may run.
         if (stickControl == null)
         {
             if(inspectorObjNm !=null)
@@ -677,6 +677,7 @@ public class _GameManager : MonoBehaviour
             }
             else
             {
+                isStart = false;
                 return;
             }
         }

@@ -45,6 +45,7 @@ public abstract class GameTest : IDisposable
         MainGm.isFirstAdShowed = false;
         WorldManager.isFirstAdShowed = false;
         UnityAdMgr.isShow = false;
+        UnityEngine.Advertisements.Advertisement.Result = UnityEngine.Advertisements.ShowResult.Finished;
         MakeMapGm.stickList.Clear();
         NativePluginMgr.MarketPrice = null;
         _SPlash.isWhaffInstalled = false;

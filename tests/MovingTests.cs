@@ -96,5 +96,6 @@ public class MovingTests : LevelTest
         Wait(3);
         Assert.True(Active(Fail));
         Assert.Equal("You fell too far.", Reason);
+        Assert.Equal(1, Count("Die:FAIL1"));
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Player;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 
 public class StartTests : GameTest
@@ -146,6 +147,13 @@ public class StartTests : GameTest
         Wait(1);
         Assert.True(Active("GUI Root/BMUI/GiftObject"));
 
+        Advertisement.Result = ShowResult.Skipped;
+        Tap("GUI Root/BMUI/GiftObject");
+        Wait(1);
+        Assert.Equal(30, DataUtil.GetKey());
+        Assert.True(Active("GUI Root/BMUI/GiftObject"));
+
+        Advertisement.Result = ShowResult.Finished;
         Tap("GUI Root/BMUI/GiftObject");
         Wait(0.1f);
         Assert.Contains("sound: gift", Log);

@@ -1,4 +1,5 @@
-// Plain stand-in for Unity Ads: always ready; Show "plays" no video, finishes at once and calls back.
+// Plain stand-in for Unity Ads: always ready; Show "plays" no video and calls back at once with
+// Result, Finished unless a test sets another.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -13,12 +14,14 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
+        public static ShowResult Result = ShowResult.Finished;
+
         public static bool isReady() { return true; }
 
         public static void Show(string zoneId, ShowOptions options)
         {
             Debug.Log("Unity Ads: video shown");
-            if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Finished);
+            if (options != null && options.resultCallback != null) options.resultCallback(Result);
         }
     }
 }
