@@ -16,7 +16,7 @@ public class DataUtil : MonoBehaviour {
     /// The read-only static fields are evaluated once, the first time the class is used.
     /// </summary>
     private static string rootPath     = Application.persistentDataPath;
-    private static string rootPath2     = Application.dataPath + "/Resources";
+    private static string resourcesPath     = Application.dataPath + "/Resources";
 
     // Use this for initialization
     void Start () {
@@ -167,10 +167,10 @@ public class DataUtil : MonoBehaviour {
     {
         // Writes into the project's Resources folder so GetMapInfo can load the level as a
         // packaged resource by name.
-        string mPath    = string.Format("{0}/{1}_{2}.bytes?tag=mapInfo", rootPath2, world, stage);
-        string tPath    = string.Format("{0}/{1}_{2}.bytes?tag=time", rootPath2, world, stage);
-        string mvPath   = string.Format("{0}/{1}_{2}.bytes?tag=move", rootPath2, world, stage);
-        string mmvPath  = string.Format("{0}/{1}_{2}.bytes?tag=moveMin", rootPath2, world, stage);
+        string mPath    = string.Format("{0}/{1}_{2}.bytes?tag=mapInfo", resourcesPath, world, stage);
+        string tPath    = string.Format("{0}/{1}_{2}.bytes?tag=time", resourcesPath, world, stage);
+        string mvPath   = string.Format("{0}/{1}_{2}.bytes?tag=move", resourcesPath, world, stage);
+        string mmvPath  = string.Format("{0}/{1}_{2}.bytes?tag=moveMin", resourcesPath, world, stage);
 
         // The list is stored as a Base64 string of BinaryFormatter output, so MapInfo and its
         // fields must be serializable.
@@ -183,11 +183,11 @@ public class DataUtil : MonoBehaviour {
     public static object[] GetMapInfo(string world, string stage)
     {
         // With savelocation=resources, ES2 loads by resource name. The path is just
-        // "world_stage.bytes", and rootPath2 is not part of it.
-        string mPath    = string.Format("{1}_{2}.bytes?tag=mapInfo&savelocation=resources", rootPath2, world, stage);
-        string tPath    = string.Format("{1}_{2}.bytes?tag=time&savelocation=resources", rootPath2, world, stage);
-        string mvPath   = string.Format("{1}_{2}.bytes?tag=move&savelocation=resources", rootPath2, world, stage);
-        string mmvPath  = string.Format("{1}_{2}.bytes?tag=moveMin&savelocation=resources", rootPath2, world, stage);
+        // "world_stage.bytes", and resourcesPath is not part of it.
+        string mPath    = string.Format("{1}_{2}.bytes?tag=mapInfo&savelocation=resources", resourcesPath, world, stage);
+        string tPath    = string.Format("{1}_{2}.bytes?tag=time&savelocation=resources", resourcesPath, world, stage);
+        string mvPath   = string.Format("{1}_{2}.bytes?tag=move&savelocation=resources", resourcesPath, world, stage);
+        string mmvPath  = string.Format("{1}_{2}.bytes?tag=moveMin&savelocation=resources", resourcesPath, world, stage);
 
         object[] dataArr = null;
 

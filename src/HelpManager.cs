@@ -4,17 +4,17 @@ public class HelpManager: MonoBehaviour {
 	public UIScrollView scroll;
 	public UIGrid grid;
     public NewBlockManager newBlockMgr;
-	public static string[] spriteNm1 = { "domino_complete", "domino_infinite", "domino_wall", "domino_up", "domino_fill", "domino_twin", "domino_remover", "domino_delay", "domino_gone", "domino_airwalk" };
+	public static string[] spriteNames = { "domino_complete", "domino_infinite", "domino_wall", "domino_up", "domino_fill", "domino_twin", "domino_remover", "domino_delay", "domino_gone", "domino_airwalk" };
 	private string clickNm;
 
 	void Start(){
 		grid.repositionNow = true;
 		
-		for( int i =0; i< spriteNm1.Length; i ++){
+		for( int i =0; i< spriteNames.Length; i ++){
 			
 			GameObject item = NGUITools.AddChild (grid.gameObject,Resources.Load<GameObject>("Prefab/World/HelpItem"));
 			// ItemClick reads this name back and passes it to NewBlockManager.Show.
-			item.name = spriteNm1 [i];
+			item.name = spriteNames [i];
 			
 			UIEventListener.Get(item).onClick = ItemClick;
 			
@@ -22,10 +22,10 @@ public class HelpManager: MonoBehaviour {
 			UISprite sprite 			= item.transform.FindChild ("domino").GetComponent<UISprite>();
 			SL_NGUILabel name 		= item.transform.FindChild ("Label").GetComponent<SL_NGUILabel>();	
 			
-			sprite.spriteName 	= spriteNm1 [i];
+			sprite.spriteName 	= spriteNames [i];
 			// The key uses the text after the first underscore, so "domino_wall" gives
 			// "d_wall_nm"; a name without an underscore would throw here.
-			name.localizedKey 	= string.Format("d_{0}_nm", spriteNm1[i].Split('_')[1]);
+			name.localizedKey 	= string.Format("d_{0}_nm", spriteNames[i].Split('_')[1]);
 			name.Notify();
 		}
 	

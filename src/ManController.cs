@@ -246,10 +246,10 @@ public class ManController : MonoBehaviour {
 		isSucess = isSucessMission;
 		mode = -50;
 
-		Vector3 a = controller.transform.localPosition;
-		a.z = -50;
-		a.y += 10;
-		controller.transform.localPosition = a;
+		Vector3 position = controller.transform.localPosition;
+		position.z = -50;
+		position.y += 10;
+		controller.transform.localPosition = position;
 
 
 		if (isSucess) {
@@ -262,7 +262,7 @@ public class ManController : MonoBehaviour {
 			if(gameObject.activeSelf)
 				StartCoroutine (FailAction ());	
 		}
-		controller.transform.localPosition = a;
+		controller.transform.localPosition = position;
 	}
 
 	/// <summary>
@@ -731,21 +731,21 @@ public class ManController : MonoBehaviour {
 		isMove = false;
 		animation.Play ("fall");
 		animation ["fall"].speed = 1.2f;
-		Vector3 a = controller.transform.localPosition;
-		a.z = -50;
+		Vector3 position = controller.transform.localPosition;
+		position.z = -50;
 		mode = -50;
 		if (direction == 1) {
-			a.x -= 10;
-			controller.transform.localPosition = a;						
+			position.x -= 10;
+			controller.transform.localPosition = position;						
 		} else if (direction == 0) {
-			a.x += 10;
-			controller.transform.localPosition = a;
+			position.x += 10;
+			controller.transform.localPosition = position;
 		}
 
 		transform.rotation = Quaternion.Euler (new Vector3 (0, 180, 0));
 	}
 
-	void WorkAction(int _direction){
+	void WalkAction(int _direction){
 
 		direction = _direction;
 		if (isMoveMode) {
@@ -831,7 +831,7 @@ public class ManController : MonoBehaviour {
 		if (!isMove) {
 			isMove = true;
 			if(!Mathf.Approximately(mode, -110)){
-				WorkAction (1);			
+				WalkAction (1);			
 			}
 		}
 
@@ -852,8 +852,8 @@ public class ManController : MonoBehaviour {
 				fallPointNearCheck [0]++;
 				fallPointNearCheck [1]--;
 				if (gameManager.groundContainer.transform.Find (MakeMapGm.makePointToGoundName (fallPointNearCheck)) != null && Mathf.Approximately(mode, -50)) {
-					GameObject a = gameManager.groundContainer.transform.Find (MakeMapGm.makePointToGoundName (fallPointNearCheck)).gameObject;
-					float absPosition = Mathf.Abs(a.transform.localPosition.x - controller.transform.localPosition.x);
+					GameObject nearGround = gameManager.groundContainer.transform.Find (MakeMapGm.makePointToGoundName (fallPointNearCheck)).gameObject;
+					float absPosition = Mathf.Abs(nearGround.transform.localPosition.x - controller.transform.localPosition.x);
 					if (absPosition <  45) {
 						StartCoroutine (JumpAction (1, MakeMapGm.makePointToGoundName (fallPointNearCheck)));
 					}
@@ -895,7 +895,7 @@ public class ManController : MonoBehaviour {
 		if (!isMove) {
 			isMove = true;
 			if(!Mathf.Approximately(mode, -110)){
-				WorkAction (0);	
+				WalkAction (0);	
 			}
 		}
 		
@@ -915,8 +915,8 @@ public class ManController : MonoBehaviour {
 				fallPointNearCheck [0]++;
 				fallPointNearCheck [1]++;
 				if (gameManager.groundContainer.transform.Find (MakeMapGm.makePointToGoundName (fallPointNearCheck)) != null && Mathf.Approximately(mode, -50)) {
-					GameObject a = gameManager.groundContainer.transform.Find (MakeMapGm.makePointToGoundName (fallPointNearCheck)).gameObject;
-					float absPosition = Mathf.Abs(a.transform.localPosition.x - controller.transform.localPosition.x);
+					GameObject nearGround = gameManager.groundContainer.transform.Find (MakeMapGm.makePointToGoundName (fallPointNearCheck)).gameObject;
+					float absPosition = Mathf.Abs(nearGround.transform.localPosition.x - controller.transform.localPosition.x);
 					if (absPosition <  45) {
 						StartCoroutine (JumpAction (0, MakeMapGm.makePointToGoundName (fallPointNearCheck)));
 					}
@@ -1030,7 +1030,7 @@ public class ManController : MonoBehaviour {
 				direction = 2;
 				ClimbAction (true, 0.8f);
 			}else {				
-				WorkAction(2);	
+				WalkAction(2);	
 			}
 		}
 
@@ -1073,7 +1073,7 @@ public class ManController : MonoBehaviour {
 				direction = 3;
 				ClimbAction (false, 0.8f);
 			}else {
-				WorkAction(3);
+				WalkAction(3);
 			}
 		}
 
@@ -1484,9 +1484,9 @@ public class ManController : MonoBehaviour {
 	}
 
 	void CharactorAreaReset(){
-		Vector3 camcerAreaValue = controller.center;
-		camcerAreaValue.y = controlCeter;
-		controller.center = camcerAreaValue;
+		Vector3 center = controller.center;
+		center.y = controlCeter;
+		controller.center = center;
 		controller.height = controlHeight;
 	}
 

@@ -132,20 +132,20 @@ public class RecordUI : MonoBehaviour {
 				item.transform.localPosition = pos;
 			}
 		}else{
-			int selectdWolrdId;
+			int selectedWorldId;
 			if(gm.selectWorld == -1){
 				// With no world chosen in this session, the world falls back to the first entry of
 				// the saved stage.
-				selectdWolrdId = DataUtil.GetSelectedStage()[0];
+				selectedWorldId = DataUtil.GetSelectedStage()[0];
 			}else{
-				selectdWolrdId = gm.selectWorld + 1;
+				selectedWorldId = gm.selectWorld + 1;
 			}
 
-			selectedWorld = selectdWolrdId;
+			selectedWorld = selectedWorldId;
 			
-			List<DataUtil.SaveInfo> saveInfos = DataUtil.GetSavedGameDatas(selectdWolrdId);
+			List<DataUtil.SaveInfo> saveInfos = DataUtil.GetSavedGameDatas(selectedWorldId);
 
-			Debug.Log("--- select world : " + selectdWolrdId);
+			Debug.Log("--- select world : " + selectedWorldId);
 
 			isVisible = false;
 			ITEM_COUNT = 40;
@@ -245,19 +245,19 @@ public class RecordUI : MonoBehaviour {
 				
 			}
 		}else{
-			int selectdWolrdId = gm.selectWorld + 1;
+			int selectedWorldId = gm.selectWorld + 1;
 
 			// Same world as last time: lock and star state is already current.
-			if(selectedWorld == selectdWolrdId){
+			if(selectedWorld == selectedWorldId){
 				return;
 			}
 
-			selectedWorld = selectdWolrdId;
+			selectedWorld = selectedWorldId;
 
 			bool isChangeLock = false;
-			List<DataUtil.SaveInfo> saveInfos = DataUtil.GetSavedGameDatas(selectdWolrdId);
+			List<DataUtil.SaveInfo> saveInfos = DataUtil.GetSavedGameDatas(selectedWorldId);
 			
-			Debug.Log("selected world : " + selectdWolrdId);
+			Debug.Log("selected world : " + selectedWorldId);
 			for(int i = 0; i< items.Length; i++){
 				DataUtil.SaveInfo myData = saveInfos[i];
 

@@ -491,7 +491,7 @@ public class StickControl : MonoBehaviour {
 			}
 			int[] groundInfo = MakeMapGm.getPointInfoFromName(other.transform.name);
 			
-			int[] myy = new int[]{myPoint[0], myPoint[1]};
+			int[] oldPoint = new int[]{myPoint[0], myPoint[1]};
 			if(stickType != StickType.airWalk){
 				// Same row and two or more columns ahead with no ground between: the contact is
 				// ignored and limitY moves 100 units (down for up sticks) so the ground-height
@@ -549,14 +549,14 @@ public class StickControl : MonoBehaviour {
 			}else{
 				SetLastGroundInfo(other.gameObject);
 			}
-			SpecialNameLog("ground logic 11, " + myy[0] + ", " + lastGroundPoint[0] + " : " + lastGroundNm + ", is air : " + isAir);
+			SpecialNameLog("ground logic 11, " + oldPoint[0] + ", " + lastGroundPoint[0] + " : " + lastGroundNm + ", is air : " + isAir);
 
 
 			if(isStarted ){
 
-				// myy holds the point from before SetLastGroundInfo, so this compares the old row
+				// oldPoint holds the point from before SetLastGroundInfo, so this compares the old row
 				// with the new one.
-				if((myy[0] > lastGroundPoint[0]) || (stickType == StickType.up && myy[0] < lastGroundPoint[0])){
+				if((oldPoint[0] > lastGroundPoint[0]) || (stickType == StickType.up && oldPoint[0] < lastGroundPoint[0])){
 					rigidbody.constraints = myConstrains;
 					if(stickType != StickType.up && !isAir){
 						Vector3 pos = transform.localPosition;
@@ -789,7 +789,7 @@ public class StickControl : MonoBehaviour {
 					// A stick arriving more than 30 units higher splits the twin; a lower or level
 					// hit blows both up.
 					if(otherStick.y > y + 30){ //Rock
-						StartCoroutine(StartTween(1, true, other.gameObject));
+						StartCoroutine(StartTwin(1, true, other.gameObject));
 					}else{
 						if(isSpecialLog){
 							Debug.Log ("cur y value : " + y + ", otehr y value : " + otherStick.y + " other name : " + other.gameObject.name);
@@ -830,23 +830,23 @@ public class StickControl : MonoBehaviour {
 		}
 	}
 	
-	public void StartTween(GameObject go){
-		StartCoroutine(StartTween(0, false, go));
+	public void StartTwin(GameObject go){
+		StartCoroutine(StartTwin(0, false, go));
 	}
 
 	/// <summary>
 	/// Two normal sticks are placed 15 units either side of the twin, and the hitter is removed.
 	/// After 0.1 s they start in opposite directions and the twin is destroyed.
 	/// </summary>
-	IEnumerator StartTween(int type, bool isStick, GameObject go){
-		Debug.Log("StartTween : " + transform.name + " - " + type);
+	IEnumerator StartTwin(int type, bool isStick, GameObject go){
+		Debug.Log("StartTwin : " + transform.name + " - " + type);
 		GameObject stick1 = AddNormal(gameObject, "_01");
 		GameObject stick2 = AddNormal(gameObject, "_02");
 		if(isStick){
-			Debug.Log("StartTween other destory 1 : " + go.name);
+			Debug.Log("StartTwin other destory 1 : " + go.name);
 			DestroyStick(go);
 		}else{
-			Debug.Log("StartTween other destory 2 : " + go.name);
+			Debug.Log("StartTwin other destory 2 : " + go.name);
 			Destroy(go);
 		}
 		yield return new WaitForSeconds(0.1f);

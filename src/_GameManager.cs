@@ -403,10 +403,10 @@ public class _GameManager : MonoBehaviour
     public void SetTouchStickPosition()
     {
         TouchStick stick = GetComponent<JoyStickController>().ctrl.GetStick(0);
-        Rect n = stick.GetBaseDisplayRect(true);
+        Rect stickRect = stick.GetBaseDisplayRect(true);
         // NGUI's y axis runs the other way from the stick's rect, so y is flipped. The game button
         // is mirrored to the opposite x, then placed 50 units under the settings button's column.
-        touchStickPos = CameraGUI.ScreenToWorldPoint(new Vector3(n.center.x, Screen.height - n.center.y, 0));
+        touchStickPos = CameraGUI.ScreenToWorldPoint(new Vector3(stickRect.center.x, Screen.height - stickRect.center.y, 0));
         gameButton.transform.position = new Vector3(-touchStickPos.x, touchStickPos.y, 0);
         Vector3 sPos = gameButton.transform.localPosition;
         sPos.x = settingButton.transform.localPosition.x;
