@@ -538,7 +538,7 @@ public class ManController : MonoBehaviour {
 		moveDomino.transform.parent = gameManager.StickContainer.transform;
 		Vector3 moveDominoPosition = moveDomino.transform.localPosition;
 		moveDominoPosition.x = Global.landGround.transform.localPosition.x;
-		moveDominoPosition.y = Global.landGround.transform.localPosition.y + 37;
+		moveDominoPosition.y = Global.landGround.transform.localPosition.y + MakeMapGm.STICK_Y;
 		moveDominoPosition.z = -15;
 		moveDomino.transform.localPosition = moveDominoPosition;
 		moveDomino.transform.localRotation = Quaternion.Euler (new Vector3 (0, 0, 0));

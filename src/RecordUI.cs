@@ -62,7 +62,7 @@ public class RecordUI : MonoBehaviour {
 		if(selectType == SelectType.world){
 			int openCount = DataUtil.GetOpenedWorld();
 			isVisible = true;
-			ITEM_COUNT = 5;
+			ITEM_COUNT = DataUtil.WorldCnt;
 			lockInfos = new bool[ITEM_COUNT];
 			perDegrees = 50f;
 			menu.Init(ITEM_COUNT, curItem, perDegrees, 1f, false);
@@ -148,7 +148,7 @@ public class RecordUI : MonoBehaviour {
 			Debug.Log("--- select world : " + selectedWorldId);
 
 			isVisible = false;
-			ITEM_COUNT = 40;
+			ITEM_COUNT = DataUtil.StageCnt;
 			lockInfos = new bool[ITEM_COUNT];
 			perDegrees = 17f;
 			

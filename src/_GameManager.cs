@@ -625,7 +625,7 @@ public class _GameManager : MonoBehaviour
 
         // The world-open gate applies only when stage 40 is cleared. It runs before isNextClick,
         // so repeated taps can show the alert again.
-        if(stages[1]==40)
+        if(stages[1]==DataUtil.StageCnt)
         if(totalStar < Constants.WorldOpenStarCount[stages[0] - 1])
         {
             resultPopContainer.SetActive(false);
@@ -643,7 +643,7 @@ public class _GameManager : MonoBehaviour
 
         // Stage 40 is treated as the last stage of a world. Going past it opens stage 1 of the
         // next world.
-        if (stages[1]==40)
+        if (stages[1]==DataUtil.StageCnt)
         {
             DataUtil.SaveSelectedStage(stages[0] + 1, 1);
             useKey();
@@ -946,7 +946,7 @@ public class _GameManager : MonoBehaviour
                 totalStar += DataUtil.GetStarInword(i);
             }
 
-            bool isLastOpen = DataUtil.GetStar(stageData[0], 40) > 0;
+            bool isLastOpen = DataUtil.GetStar(stageData[0], DataUtil.StageCnt) > 0;
 
             // The next world opens only when this is the newest opened world, it meets the star
             // threshold, and stage 40 has at least one star. The popup after that waits for the
