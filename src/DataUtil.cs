@@ -86,8 +86,7 @@ public class DataUtil : MonoBehaviour {
         {
             if (ES2.Exists(nfpath))
             {
-                int key = ES2.Load<int>(nfpath);
-                return key;
+                return ES2.Load<int>(nfpath);
             }
         }
         catch (System.Exception e) { }
@@ -120,8 +119,7 @@ public class DataUtil : MonoBehaviour {
         {
             if (ES2.Exists(nfpath))
             {
-                int world = ES2.Load<int>(nfpath);
-                return world;
+                return ES2.Load<int>(nfpath);
             }
         }
         catch (System.Exception e) {}
@@ -150,8 +148,7 @@ public class DataUtil : MonoBehaviour {
             //isHint(힌트 사용 여부)
             if (ES2.Exists(nfpath))
             {
-                bool isHint = ES2.Load<bool>(nfpath);
-                return isHint;
+                return ES2.Load<bool>(nfpath);
             }
         }
         catch (System.Exception e) {}
@@ -257,8 +254,7 @@ public class DataUtil : MonoBehaviour {
         {
             if (ES2.Exists(nfpath))
             {
-                long timeTicks = ES2.Load<long>(nfpath);
-                return timeTicks;
+                return ES2.Load<long>(nfpath);
             }
         }
         catch (System.Exception e) { }

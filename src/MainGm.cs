@@ -289,9 +289,7 @@ public class MainGm : MonoBehaviour
     float transAngle(float angle)
     {
         // Maps 0 to 360 into -180 to 180; 270 becomes -90.
-        float target = (angle > 180) ? angle - 360 : angle;
-        angle = target;
-        return target;
+        return (angle > 180) ? angle - 360 : angle;
     }
 
     public IEnumerator NormalEnd()//동작이 끝났는지, 체크

@@ -24,13 +24,12 @@ public class StageSelectGm : MonoBehaviour {
 				GameObject Level = NGUITools.AddChild(StageGrid, Resources.Load<GameObject>("Prefab/Stage/LevelContainer")).transform.FindChild("Level").gameObject;
 				UIEventListener.Get(Level).onClick = StageSelectClick;
 				UILabel LabelStr = Level.transform.GetComponentInChildren<UILabel>();
-				string stageNum = i.ToString();
-				LabelStr.text = stageNum;
+				LabelStr.text = i.ToString();
 			}
 			else
 			{
 				GameObject LockStagePrefab = Resources.Load<GameObject>("Prefab/Stage/Lock");
-				GameObject StageList = NGUITools.AddChild(StageGrid, LockStagePrefab);
+				NGUITools.AddChild(StageGrid, LockStagePrefab);
 			}
 		}
 	}

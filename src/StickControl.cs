@@ -217,7 +217,6 @@ public class StickControl : MonoBehaviour {
 		if(stickType != StickType.up && !isAirPass && !isAir && y <= limitY ){
 			Vector3 cur = transform.localPosition;
 			isAir = true;
-			int[] ssPoint2 = MakeMapGm.getPointInfoFromName(transform.name);
 			if(lastGround != null){
 				// myPoint[1] is changed in place; SetLastGroundInfo assigns a fresh array, so this
 				// does not alter lastGroundPoint.
@@ -305,7 +304,7 @@ public class StickControl : MonoBehaviour {
 		if(stickType == StickType.twin){
 			return;
 		}else if(stickType == StickType.delay){
-			base.StartCoroutine(DelayStartFromPlayer(right));
+			StartCoroutine(DelayStartFromPlayer(right));
 		}else{
 			StartFromPlayer(right, false);
 		}

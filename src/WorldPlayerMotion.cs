@@ -16,7 +16,7 @@ public class WorldPlayerMotion : MonoBehaviour
 		// Stops the previous world's music so only one dance track plays.
 		MasterAudio.StopBus("dance");							// Stop Before Anim Sound Preventing
 		// Clear Before Animation
-		base.animation.Stop();
+		animation.Stop();
 
 		// World Animation Speed Setting (Music Speed)
 		float speed = 0.8f;
@@ -44,11 +44,11 @@ public class WorldPlayerMotion : MonoBehaviour
 		}
 		// Animation Called World Animation Sound
 		MasterAudio.PlaySound(curAnimName);		
-		bool ret = base.animation.Play(curAnimName);		// Dance Animation Play
+		animation.Play(curAnimName);		// Dance Animation Play
 		// Animation Setting
-		base.animation[curAnimName].speed = speed;
+		animation[curAnimName].speed = speed;
 		// Loops until the next DancePlay call replaces it.
-		base.animation[curAnimName].wrapMode = WrapMode.Loop;
+		animation[curAnimName].wrapMode = WrapMode.Loop;
 	}
 
 	// Update is called once per frame

@@ -413,8 +413,6 @@ public class _GameManager : MonoBehaviour
         sPos.y = sPos.y - 50;
         sPos.z = 0;
         gameButton.transform.localPosition = sPos;
-
-        int[] stage = DataUtil.GetSelectedStage();
     }
 
     /// <summary>
@@ -1005,15 +1003,13 @@ public class _GameManager : MonoBehaviour
             gameMoveAText = gameMoveA.ToString();
         }
 
-        int openedWorld = DataUtil.GetOpenedWorld();
-
         ResultTime.text = string.Format("{0} World's Stage {1}\n\nTime : {2:0.00}s\nMove : {3} / {4}", RecordUI.WorldTextInfo[world-1], stage, gameTimeA - gameTime, gameMoveCurrent, gameMoveAText);
         resultPopContainer.SetActive(true);
     }
 
     public void BoomEffect(Transform tf)
     {
-        GameObject boomRoot = ((GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Effect/boomRoot")));
+        GameObject boomRoot = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Effect/boomRoot"));
         boomRoot.transform.parent = StickContainer.transform;
         Vector3 bomlocalPosition = tf.localPosition;
         // Drops the effect 24.5 units below the target inside StickContainer's space.
