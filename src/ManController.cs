@@ -165,7 +165,7 @@ public class ManController : MonoBehaviour {
 			gameManager.star3.transform.localScale = new Vector3 (0.6f, 0.6f, 0.6f);
 			currentStarData--;
 		}
-		Debug.Log (string.Concat ("currentStarData : ", currentStarData, "  oldStarData : ", oldStarData));
+		Debug.Log ("currentStarData : " + currentStarData + "  oldStarData : " + oldStarData);
 
 		// Keys are awarded per stage. The first clear gives one key per star. A replay that raises
 		// the score by 1 or 2 stars gives 2 or 3 keys, and any other replay gives 1. For example,
